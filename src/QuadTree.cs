@@ -15,13 +15,11 @@ public class QuadTreeNode<T>
     public QuadTreeNode<T> WS;
     internal T Value;
 
-    /// <summary>
-    /// The halfWidth argument is not stored, so the field stays at 0.
-    /// </summary>
     internal QuadTreeNode(float x, float y, float halfWidth, T value)
     {
         X = x;
         Y = y;
+        this.halfWidth = halfWidth;
         Value = value;
     }
 }
@@ -85,24 +83,20 @@ public class QuadTree<T>
 
 
     /// <summary>
-    /// Walks toward the quadrant holding x, y. It returns null whenever x or y exactly matches a
-    /// node's centre, and a leaf always leads to null.
+    /// Walks toward the quadrant holding x, y and returns the leaf it reaches. A point on a centre
+    /// line goes to the higher side (E or N).
     /// </summary>
     private QuadTreeNode<T> seachNode(QuadTreeNode<T> current, float x, float y)
     {
         if (current != null)
         {
-            if (current.X == x)
+            if (current.WN == null)
             {
-                return null;
+                return current;
             }
             else if (current.X > x)
             {
-                if (current.Y == y)
-                {
-                    return null;
-                }
-                else if (current.Y > y)
+                if (current.Y > y)
                 {
                     return seachNode(current.WS, x, y);
                 }
@@ -113,11 +107,7 @@ public class QuadTree<T>
             }
             else
             {
-                if (current.Y == y)
-                {
-                    return null;
-                }
-                else if (current.Y > y)
+                if (current.Y > y)
                 {
                     return seachNode(current.ES, x, y);
                 }
