@@ -138,7 +138,8 @@ namespace UnityEngine
             return gameObject.GetComponent<T>();
         }
 
-        internal Component Copy()
+        /// <summary>The component's copy for Instantiate: its fields copied shallowly.</summary>
+        internal virtual Component Copy()
         {
             return (Component)MemberwiseClone();
         }

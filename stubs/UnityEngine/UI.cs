@@ -37,6 +37,14 @@ namespace UnityEngine.UI
         }
 
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+
+        /// <summary>Listeners added at run time are not copied, as in Unity.</summary>
+        internal override Component Copy()
+        {
+            Button copy = (Button)base.Copy();
+            copy.onClick = new ButtonClickedEvent();
+            return copy;
+        }
     }
 }
 
