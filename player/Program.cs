@@ -9,6 +9,7 @@ using Base;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using UnityStandardAssets.CrossPlatformInput;
 
 public static class Program
 {
@@ -26,6 +27,10 @@ public static class Program
 
         Placeholders.Register();
         SceneManager.LoadScene("Startup");
+        foreach (string axis in new[] { "Horizontal", "Vertical", "Mouse X", "Mouse Y", "Mouse ScrollWheel" })
+        {
+            Console.WriteLine("[player] axis {0} registered: {1}", axis, CrossPlatformInputManager.AxisExists(axis));
+        }
 
         bool played = false;
         for (int frame = 1; frame <= frames; frame++)
@@ -60,7 +65,7 @@ public static class Program
         PlayState playState = Game.App.CurState as PlayState;
         if (playState != null && playState.CpUser != null)
         {
-            forces = " forces user=" + playState.CpUser.Force;
+            forces = " user at " + playState.CpUser.ThisTransform.position + " forces user=" + playState.CpUser.Force;
             foreach (Character rival in playState.OtherPlayers) forces += " " + rival.Force;
         }
         LocalData localData = (LocalData)Framework.Model.GetData(LocalData.ID);
