@@ -18,6 +18,25 @@ public class StartTests
         Assert.NotNull(GameHost.Data<CarData>(CarData.ID).Archive);
         Assert.Equal("remove_ads", GlobalSetting.RemoveAds_SkuID);
     }
+
+    [Fact]
+    public void TaskManagerRunsTasksInTurnAndStopDropsThem()
+    {
+        TaskManager tasks = new TaskManager();
+        List<int> ran = new List<int>();
+        tasks.AddTask(new CallbackTask(ar => ran.Add((int)ar.AsyncState), 1));
+        tasks.AddTask(new CallbackTask(ar => ran.Add((int)ar.AsyncState), 2));
+        tasks.Start();
+
+        tasks.Update();
+        Assert.Equal(new List<int> { 1 }, ran);
+        Assert.Equal(0.5f, tasks.GetCurTaskProgress());
+
+        tasks.Stop();
+        tasks.Update();
+        Assert.Equal(new List<int> { 1 }, ran);
+        Assert.True(tasks.IsDone());
+    }
 }
 
 public class ArchiveTests

@@ -43,7 +43,7 @@ namespace UnityEngine
     public class GameObject : Object
     {
         /// <summary>The objects of the loaded scenes that have no parent.</summary>
-        public static List<GameObject> Roots = new List<GameObject>();
+        internal static List<GameObject> Roots = new List<GameObject>();
 
         internal List<Component> Components = new List<Component>();
         internal bool Destroyed;
@@ -286,7 +286,7 @@ namespace UnityEngine
     public static class Resources
     {
         /// <summary>Builders of the placeholder prefabs, by resource path.</summary>
-        public static Dictionary<string, Func<GameObject>> Prefabs = new Dictionary<string, Func<GameObject>>();
+        internal static Dictionary<string, Func<GameObject>> Prefabs = new Dictionary<string, Func<GameObject>>();
         static Dictionary<string, GameObject> _loaded = new Dictionary<string, GameObject>();
 
         public static Object Load(string path)
@@ -314,7 +314,7 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         /// <summary>Builders of the placeholder scenes, by scene name.</summary>
-        public static Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
+        internal static Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
 
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
