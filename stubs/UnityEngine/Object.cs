@@ -47,7 +47,7 @@ namespace UnityEngine
 
         internal List<Component> Components = new List<Component>();
         internal bool Destroyed;
-        public Transform transform;
+        public Transform transform { get; private set; }
         public bool activeSelf { get; private set; }
 
         public GameObject(string name, params Type[] components)
