@@ -63,11 +63,13 @@ public class Group
     /// </summary>
     void SeatUnits()
     {
-        while (WalkableSiteCount() < UnitCount && Formation.SiteList.Count < UnitCount * 4 + 8)
+        int walkable = WalkableSiteCount();
+        while (walkable < UnitCount && Formation.SiteList.Count < UnitCount * 4 + 8)
         {
             Formation.AddSites();
+            walkable = WalkableSiteCount();
         }
-        if (WalkableSiteCount() < UnitCount)
+        if (walkable < UnitCount)
         {
             return;
         }

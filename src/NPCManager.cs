@@ -19,8 +19,7 @@ public class NPCManager
 
     public void UnInit()
     {
-        _npcs.Clear();
-        _leaders.Clear();
+        Init();
     }
 
     public void SpawnNPC(Character character)
