@@ -102,6 +102,10 @@ public class NPCManager
 
     public void Pause()
     {
+        foreach (Character leader in _leaders)
+        {
+            leader.Pause();
+        }
         foreach (Character npc in _npcs)
         {
             npc.Pause();
@@ -110,6 +114,10 @@ public class NPCManager
 
     public void Continue()
     {
+        foreach (Character leader in _leaders)
+        {
+            leader.Continue();
+        }
         foreach (Character npc in _npcs)
         {
             npc.Continue();

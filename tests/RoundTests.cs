@@ -140,9 +140,12 @@ public class RoundTests
         round.Pause();
         Vector3 at = round.CpUser.ThisTransform.position;
         float time = round.gameRule.PlayTime;
+        Character rival = round.OtherPlayers.Find(r => r.Leader == null && r.SubordinateGroup.Units.Count > 0);
+        Vector3 rivalAt = rival.ThisTransform.position;
 
         GameHost.Step(30);
 
+        Assert.Equal(rivalAt, rival.ThisTransform.position);
         Assert.Equal(at, round.CpUser.ThisTransform.position);
         Assert.Equal(time, round.gameRule.PlayTime);
         Assert.False(((Character)round.CpUser.SubordinateGroup.Units[0]).IsStart);
