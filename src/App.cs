@@ -352,13 +352,11 @@ public class App : Base.StateMachine
 			}	
 		}
 
-		if (Screen.orientation == ScreenOrientation.Portrait) {
-			// Both operands are int, so the ratio is whole-number division: 1080x1920 portrait
-			// gives 1, not 1.78. Only Portrait takes the height/width branch; PortraitUpsideDown
-			// uses width/height.
-			LocalData.Resolution.QualityDefault.Radio = Screen.height /Screen.width;
+		if (Screen.orientation == ScreenOrientation.Portrait || Screen.orientation == ScreenOrientation.PortraitUpsideDown) {
+			// The long side over the short one: 1080x1920 portrait gives 1.78.
+			LocalData.Resolution.QualityDefault.Radio = (float)Screen.height /Screen.width;
 		} else {
-			LocalData.Resolution.QualityDefault.Radio = Screen.width / Screen.height;
+			LocalData.Resolution.QualityDefault.Radio = (float)Screen.width / Screen.height;
 		}
 
 		localData.RefreshLanguage (localData.Archive.Language);

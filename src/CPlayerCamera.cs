@@ -94,7 +94,7 @@ public class CPlayerCamera
 
 	public void RefreshGraphic(int graphicsQuality)
 	{
-		// Levels 0 and 2 turn off all four effects, 1 turns on only color correction, 3 turns on
+		// Level 0 turns off all four effects, 1 and 2 turn on only color correction, 3 turns on
 		// all four, and any other value leaves them as they are.
 		if (graphicsQuality == 0)
 		{
@@ -139,7 +139,7 @@ public class CPlayerCamera
 		{
 			if (CpColorCorrectionCurves != null)
 			{
-				CpColorCorrectionCurves.enabled = false;
+				CpColorCorrectionCurves.enabled = true;
 			}
 			if (CpScreenSpaceAmbientOcclusion != null)
 			{

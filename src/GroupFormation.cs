@@ -84,10 +84,13 @@ public class GroupFormation
             if (temp.Unit != null)   //如果某位置上是unit
             {
                 // A unit that has since moved to another leader gives up this site, and its back
-                // link is cleared so both sides stay in step.
+                // link is cleared if it still points here, so a site it took since is kept.
                 if (temp.Unit.Leader == null || temp.Unit.Leader.UID != _leader.UID)   //判断是不是此组领队的unit
                 {
-                    temp.Unit.FormationSite = null;
+                    if (temp.Unit.FormationSite == temp)
+                    {
+                        temp.Unit.FormationSite = null;
+                    }
                     temp.Unit = null;
                 }
             }
@@ -124,8 +127,13 @@ public class GroupFormation
         }
         for (int i = 0; i < LostSiteUnits.Count; i++)
         {
-            // Dequeue throws if there are fewer free sites than displaced units; callers need
-            // enough free capacity, for example by calling AddSites.
+            // With fewer free sites than displaced units, the rest are left without a site until
+            // the caller adds rings, for example by calling AddSites.
+            if (IdleSites.Count == 0)
+            {
+                LostSiteUnits[i].FormationSite = null;
+                continue;
+            }
             SiteData site = IdleSites.Dequeue();
             site.Unit = LostSiteUnits[i];
             LostSiteUnits[i].FormationSite = site;
@@ -175,6 +183,7 @@ public class GroupFormation
             GetSquareFormation(CurrentCircle);
             if (SiteList.Count >= unitCount)
             {
+                CurrentCircle++;
                 break;
             }
             CurrentCircle++;
@@ -225,9 +234,7 @@ public class GroupFormation
         {
             rowCount = (short)i;
             temp_row = i * Radius * 2;
-            // In this first loop temp_column is not reset each pass, so its jitter adds up along
-            // the edge rather than staying within Radius / 2.
-            temp_column += Random.Range(-randomRange, randomRange) ;
+            temp_column = -circle * Radius * 2 + Random.Range(-randomRange, randomRange);
             temp_row += Random.Range(-randomRange, randomRange);
             SiteList.Add(new SiteData(temp_column, temp_row));
         }
@@ -240,7 +247,7 @@ public class GroupFormation
             columnCount = (short)-i;
             temp_column = -i * Radius * 2;
             temp_column += Random.Range(-randomRange, randomRange);
-            temp_row += Random.Range(-randomRange, randomRange);
+            temp_row = circle * Radius * 2 + Random.Range(-randomRange, randomRange);
             SiteList.Add(new SiteData(temp_column, temp_row));
         }
         columnCount = (short)circle;
@@ -249,7 +256,7 @@ public class GroupFormation
         {
             rowCount = (short)i;
             temp_row = i * Radius * 2;
-            temp_column += Random.Range(-randomRange, randomRange);
+            temp_column = circle * Radius * 2 + Random.Range(-randomRange, randomRange);
             temp_row += Random.Range(-randomRange, randomRange);
             SiteList.Add(new SiteData(temp_column, temp_row));
         }
@@ -260,7 +267,7 @@ public class GroupFormation
             columnCount = (short)i;
             temp_column = i * Radius * 2;
             temp_column += Random.Range(-randomRange, randomRange);
-            temp_row += Random.Range(-randomRange, randomRange);
+            temp_row = circle * Radius * 2 + Random.Range(-randomRange, randomRange);
             SiteList.Add(new SiteData(temp_column, temp_row));
         }
         columnCount = (short)-circle;  //black row
@@ -269,7 +276,7 @@ public class GroupFormation
         {
             rowCount = (short)-i;
             temp_row = -i * Radius * 2;
-            temp_column += Random.Range(-randomRange, randomRange);
+            temp_column = -circle * Radius * 2 + Random.Range(-randomRange, randomRange);
             temp_row += Random.Range(-randomRange, randomRange);
             SiteList.Add(new SiteData(temp_column, temp_row));
         }
@@ -280,7 +287,7 @@ public class GroupFormation
             columnCount = (short)-i;
             temp_column = -i * Radius * 2;
             temp_column += Random.Range(-randomRange, randomRange);
-            temp_row += Random.Range(-randomRange, randomRange);
+            temp_row = -circle * Radius * 2 + Random.Range(-randomRange, randomRange);
             SiteList.Add(new SiteData(temp_column, temp_row));
         }
         columnCount = (short)circle;
@@ -289,7 +296,7 @@ public class GroupFormation
         {
             rowCount = (short)-i;
             temp_row = -i * Radius * 2;
-            temp_column += Random.Range(-randomRange, randomRange);
+            temp_column = circle * Radius * 2 + Random.Range(-randomRange, randomRange);
             temp_row += Random.Range(-randomRange, randomRange);
             SiteList.Add(new SiteData(temp_column, temp_row));
         }
@@ -300,7 +307,7 @@ public class GroupFormation
             columnCount = (short)i;
             temp_column = i * Radius * 2;
             temp_column += Random.Range(-randomRange, randomRange);
-            temp_row += Random.Range(-randomRange, randomRange);
+            temp_row = -circle * Radius * 2 + Random.Range(-randomRange, randomRange);
             SiteList.Add(new SiteData(temp_column, temp_row));
         }
     }

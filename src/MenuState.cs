@@ -342,10 +342,10 @@ public class MenuState : State
         CheckObj(true);
 
         // 本地场景配置
-        GameObject go_sceneOne = GameObject.Find(menuState.SceneName);
+        GameObject go_sceneOne = GameObject.Find(name);
 
         // 场景的照明设备修改了，现在改为从原生的场景配置器中获取照明设备的信息使用，需要场景处于激活状态
-        _cpSceneSetting = GameObject.Find(menuState.SceneName).GetComponent<SceneSetting>();
+        _cpSceneSetting = GameObject.Find(name).GetComponent<SceneSetting>();
         _cpSceneSetting.LoadRenderSettings();
     }
 

@@ -62,20 +62,17 @@ public class QuadTree<T>
         current = new QuadTreeNode<T>(x, y, halfWidth, value);
 
         float half = halfWidth * 0.5f;
-        // Child centres are truncated to short, so a parent at 0 with halfWidth 1 puts its
-        // children at 0 rather than at plus or minus 0.5. Fractional layouts therefore collapse
-        // onto whole numbers.
-        short x1 = (short)(x - half);
-        short y1 = (short)(y + half);
+        float x1 = x - half;
+        float y1 = y + half;
         current.WN = createNode(current.WN, x1, y1, half, stopDepth - 1, default(T));
-        short x2 = (short)(x + half);
-        short y2 = (short)(y + half);
+        float x2 = x + half;
+        float y2 = y + half;
         current.EN = createNode(current.EN, x2, y2, half, stopDepth - 1, default(T));
-        short x3 = (short)(x - half);
-        short y3 = (short)(y - half);
+        float x3 = x - half;
+        float y3 = y - half;
         current.WS = createNode(current.WS, x3, y3, half, stopDepth - 1, default(T));
-        short x4 = (short)(x + half);
-        short y4 = (short)(y - half);
+        float x4 = x + half;
+        float y4 = y - half;
         current.ES = createNode(current.ES, x4, y4, half, stopDepth - 1, default(T));
         return current;
     }

@@ -59,5 +59,8 @@ class SpawnNPCTask : Base.Task
 
 			Request.Progress = 1.0f;
 			Request.IsDone = true;
+			if (CreatedEvent != null) {
+				CreatedEvent (characterID);
+			}
 		}
 }

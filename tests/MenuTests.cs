@@ -60,7 +60,7 @@ public class MenuTests
     [Theory]
     [InlineData(0, LightShadows.None, false, false)]
     [InlineData(1, LightShadows.None, true, false)]
-    [InlineData(2, LightShadows.Hard, false, false)]
+    [InlineData(2, LightShadows.Hard, true, false)]
     [InlineData(3, LightShadows.Soft, true, true)]
     public void GraphicsQualitySetsShadowsAndCameraEffects(int quality, LightShadows shadows, bool colorCorrection, bool others)
     {
@@ -107,6 +107,9 @@ public class GridTests
         Assert.Equal(new[] { 3f, 3f, 1f }, Leaf(tree.Seach(3.5f, 2.5f)));
         Assert.Equal(new[] { -1f, -3f, 1f }, Leaf(tree.Seach(-0.5f, -3.9f)));
         Assert.Equal(new[] { 1f, 1f, 1f }, Leaf(tree.Seach(0, 0)));
+
+        tree.CreateTree(0, 0, 1, 1);
+        Assert.Equal(new[] { 0.5f, -0.5f, 0.5f }, Leaf(tree.Seach(0.2f, -0.7f)));
     }
 
     static float[] Leaf(QuadTreeNode<string> node)

@@ -120,6 +120,8 @@ public class RoundTests
         Character leader = Car(ControlType.Player, 10.5f, 9);
         Assert.All(leader.SubordinateGroup.Units, unit => Assert.NotNull(unit.FormationSite));
         Assert.True(leader.SubordinateGroup.Formation.SiteList.Count > 9);
+        float step = leader.SubordinateGroup.Formation.Radius * 2;
+        Assert.Distinct(leader.SubordinateGroup.Formation.SiteList.ConvertAll(s => (System.Math.Round(s.X / step), System.Math.Round(s.Y / step))));
 
         Unit moved = leader.SubordinateGroup.Units[0];
         GroupFormation.SiteData blocked = moved.FormationSite;
@@ -155,6 +157,7 @@ public class RoundTests
     public void LeavingTheRoundClearsItAndReturnsToTheGarage()
     {
         PlayState round = GameHost.StartRound();
+        ((MenuState)Game.App.GetState(MenuState.ID)).SceneName = "Levels/GameLevel-SimpleTown";
 
         Game.App.ChangeState(MenuState.ID);
 
