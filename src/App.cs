@@ -25,7 +25,7 @@ public class App : Base.StateMachine
 
 	public RectTransform TfCanvas = null;
 
-	public AudioList GobalAudioList = null;
+	public AudioList GlobalAudioList = null;
 
 	public Base.Stats CpStats = null;
 
@@ -153,7 +153,7 @@ public class App : Base.StateMachine
 
 		TfCanvas = TfStartup.Find ("GUIRoot/Canvas").GetComponent<RectTransform> ();
 
-		GobalAudioList = TfStartup.GetComponent<AudioList> ();
+		GlobalAudioList = TfStartup.GetComponent<AudioList> ();
 
 		this.CpStats = TfStartup.GetComponent<Base.Stats> ();
 
@@ -354,9 +354,9 @@ public class App : Base.StateMachine
 
 		if (Screen.orientation == ScreenOrientation.Portrait || Screen.orientation == ScreenOrientation.PortraitUpsideDown) {
 			// The long side over the short one: 1080x1920 portrait gives 1.78.
-			LocalData.Resolution.QualityDefault.Radio = (float)Screen.height /Screen.width;
+			LocalData.Resolution.QualityDefault.Ratio = (float)Screen.height /Screen.width;
 		} else {
-			LocalData.Resolution.QualityDefault.Radio = (float)Screen.width / Screen.height;
+			LocalData.Resolution.QualityDefault.Ratio = (float)Screen.width / Screen.height;
 		}
 
 		localData.RefreshLanguage (localData.Archive.Language);

@@ -10,7 +10,7 @@ public class LocalData : Data
     {
         public int Width;
         public int Height;
-        public float Radio;
+        public float Ratio;
     }
 
     public static class Resolution

@@ -43,6 +43,6 @@ public class GridGraph : MonoBehaviour
         {
             return null;
         }
-        return Tree.Seach(x, z).Value;
+        return Tree.Search(x, z).Value;
     }
 }

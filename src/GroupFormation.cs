@@ -31,7 +31,7 @@ public class GroupFormation
     public Vector3 LeaderPosition = Vector3.zero;
     private Vector3 _tempPosition = Vector3.zero;
     /// <summary>
-    /// The next ring to build. CreatSites and AddSites both advance it, so later rings are appended
+    /// The next ring to build. CreateSites and AddSites both advance it, so later rings are appended
     /// further out.
     /// </summary>
     public int CurrentCircle = 1;
@@ -60,7 +60,7 @@ public class GroupFormation
 
     private void InitData()
     {
-        CreatSites(1);
+        CreateSites(1);
     }
 
     public void OnDetach()
@@ -175,7 +175,7 @@ public class GroupFormation
     /// Clears the list and keeps adding rings until there are at least unitCount sites.
     /// CurrentCircle is not reset here, so a second call starts from the ring it reached last time.
     /// </summary>
-    public void CreatSites(int unitCount)
+    public void CreateSites(int unitCount)
     {
         SiteList.Clear();
         while (true)

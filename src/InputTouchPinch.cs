@@ -15,7 +15,7 @@ public class InputTouchPinch : MonoBehaviour
     private float TouchRangeOfScreen = 0.01f;
 
     private int _lastFrameTouchCount = 0;
-    private bool _pinchging;
+    private bool _pinching;
 
     public void Register()
     {
@@ -54,12 +54,12 @@ public class InputTouchPinch : MonoBehaviour
         // one finger is down.
         if (Input.touchCount == 2 && _lastFrameTouchCount != Input.touchCount)
         {
-            _pinchging = true;
+            _pinching = true;
             _pinchCurrent = Vector3.Distance(Input.GetTouch(0).position, Input.GetTouch(1).position);
             OnPinchStart();
         }
 
-        if (_pinchging)
+        if (_pinching)
         {
             if (Input.touchCount > 1)
             {
@@ -67,7 +67,7 @@ public class InputTouchPinch : MonoBehaviour
             }
             else
             {
-                _pinchging = false;
+                _pinching = false;
                 OnPinchEnd();
             }
         }

@@ -149,7 +149,7 @@ public class MenuState : State
         App.StartAutoGraphicsQuality = false;
 
         CheckObj(false);
-        Game.App.GobalAudioList.Stop(0);
+        Game.App.GlobalAudioList.Stop(0);
 
         if (playerData.Archive.HasAds)
         {
@@ -176,8 +176,8 @@ public class MenuState : State
 
     public override void OnRefreshAudio()
     {
-        Game.App.GobalAudioList.ToggleAllMute(localData.Archive.AudioMusicMute);
-        Game.App.GobalAudioList.SetAllVolume(localData.Archive.AudioMusicVolume);
+        Game.App.GlobalAudioList.ToggleAllMute(localData.Archive.AudioMusicMute);
+        Game.App.GlobalAudioList.SetAllVolume(localData.Archive.AudioMusicVolume);
     }
 
     public override void OnRefreshGraphic()
@@ -419,7 +419,7 @@ public class MenuState : State
         localData.RefreshGraphics(localData.Archive.GraphicsQuality, localData.Archive.GraphicsAuto);
         Game.App.OnRefreshGraphic();
 
-        Game.App.GobalAudioList.Play(0);
-        Game.App.GobalAudioList.SetAllVolume(localData.Archive.AudioMusicVolume);
+        Game.App.GlobalAudioList.Play(0);
+        Game.App.GlobalAudioList.SetAllVolume(localData.Archive.AudioMusicVolume);
     }
 }

@@ -291,8 +291,8 @@ public class PlayState : State
 
         StartGame();
 
-        Game.App.GobalAudioList.Play(0);
+        Game.App.GlobalAudioList.Play(0);
         // In-game music plays at 30% of the menu volume, e.g. 0.8 gives 0.24.
-        Game.App.GobalAudioList.SetAllVolume(localData.Archive.AudioMusicVolume * 0.3f);
+        Game.App.GlobalAudioList.SetAllVolume(localData.Archive.AudioMusicVolume * 0.3f);
     }
 }

@@ -42,9 +42,9 @@ public class QuadTree<T>
 
     }
 
-    public QuadTreeNode<T> Seach(float x, float y)
+    public QuadTreeNode<T> Search(float x, float y)
     {
-        return seachNode(Root, x, y);
+        return searchNode(Root, x, y);
     }
 
     public void EnumTree()
@@ -83,7 +83,7 @@ public class QuadTree<T>
     /// Walks toward the quadrant holding x, y and returns the leaf it reaches. A point on a centre
     /// line goes to the higher side (E or N).
     /// </summary>
-    private QuadTreeNode<T> seachNode(QuadTreeNode<T> current, float x, float y)
+    private QuadTreeNode<T> searchNode(QuadTreeNode<T> current, float x, float y)
     {
         if (current != null)
         {
@@ -95,22 +95,22 @@ public class QuadTree<T>
             {
                 if (current.Y > y)
                 {
-                    return seachNode(current.WS, x, y);
+                    return searchNode(current.WS, x, y);
                 }
                 else
                 {
-                    return seachNode(current.WN, x, y);
+                    return searchNode(current.WN, x, y);
                 }
             }
             else
             {
                 if (current.Y > y)
                 {
-                    return seachNode(current.ES, x, y);
+                    return searchNode(current.ES, x, y);
                 }
                 else
                 {
-                    return seachNode(current.EN, x, y);
+                    return searchNode(current.EN, x, y);
                 }
             }
         }

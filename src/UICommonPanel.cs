@@ -14,8 +14,8 @@ public class UICommonPanel : UIPanel
 
     ///////////////////////////////////////////////////////////////////
     // 等待框
-    GameObject _objWaittingDlg;
-    Text _txWaittingDlgStatus;
+    GameObject _objWaitingDlg;
+    Text _txWaitingDlgStatus;
 
     ///////////////////////////////////////////////////////////////////
     // 消息框
@@ -37,8 +37,8 @@ public class UICommonPanel : UIPanel
         // 开
         if (show)
         {
-            _txWaittingDlgStatus.text = status;
-            _objWaittingDlg.SetActive(true);
+            _txWaitingDlgStatus.text = status;
+            _objWaitingDlg.SetActive(true);
             if (!PanelObj.gameObject.activeSelf)
             {
                 // Either dialog turns on the whole panel object if it is inactive.
@@ -48,7 +48,7 @@ public class UICommonPanel : UIPanel
         // 关
         else
         {
-            _objWaittingDlg.SetActive(false);
+            _objWaitingDlg.SetActive(false);
         }
     }
 
@@ -105,8 +105,8 @@ public class UICommonPanel : UIPanel
     protected override void OnAdd()
     {
         // 收藏节点位置
-        _objWaittingDlg = PanelObj.Find("WaittingDlg").gameObject;
-        _txWaittingDlgStatus = PanelObj.Find("WaittingDlg/Frame/TX_Status").GetComponent<Text>();
+        _objWaitingDlg = PanelObj.Find("WaittingDlg").gameObject;
+        _txWaitingDlgStatus = PanelObj.Find("WaittingDlg/Frame/TX_Status").GetComponent<Text>();
 
         _objMessageBoxDlg = PanelObj.Find("MessageBoxDlg").gameObject;
         _txTitle = PanelObj.Find("MessageBoxDlg/Frame/Title/Text").GetComponent<Text>();

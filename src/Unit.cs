@@ -218,7 +218,7 @@ public class Unit
                         {
                             otherUnit.KilledEvent(_thisCharacter,otherUnit);
                         }
-                        OnGrouptach(_thisCharacter, otherUnit);
+                        OnGroupAttach(_thisCharacter, otherUnit);
                         Unit leader = _thisCharacter.Leader == null ? _thisCharacter : _thisCharacter.Leader;
                         // The winner's top-level leader is passed on with a count of 9.
                         NPCManager.Instance.AppendCharacter((Character)leader,9);
@@ -232,14 +232,14 @@ public class Unit
                         {
                             otherUnit.KilledEvent(_thisCharacter, otherUnit);
                         }
-                        OnGrouptach(_thisCharacter, otherUnit);
+                        OnGroupAttach(_thisCharacter, otherUnit);
                         Unit leader = _thisCharacter.Leader == null ? _thisCharacter : _thisCharacter.Leader;
                         NPCManager.Instance.AppendCharacter((Character)leader,9);
                     }
                 }
                 else
                 {
-                    OnGrouptach(_thisCharacter, otherUnit);
+                    OnGroupAttach(_thisCharacter, otherUnit);
                 }
             }
             else if (_thisCharacter.Force < otherUnit.Force)
@@ -252,7 +252,7 @@ public class Unit
                         {
                             _thisCharacter.KilledEvent(otherUnit, _thisCharacter);
                         }
-                        OnGrouptach(otherUnit, _thisCharacter);
+                        OnGroupAttach(otherUnit, _thisCharacter);
                         Unit leader = otherUnit.Leader == null ? otherUnit : otherUnit.Leader;
                         NPCManager.Instance.AppendCharacter((Character)leader,9);
                     }
@@ -265,20 +265,20 @@ public class Unit
                         {
                             _thisCharacter.KilledEvent(otherUnit, _thisCharacter);
                         }
-                        OnGrouptach(otherUnit, _thisCharacter);
+                        OnGroupAttach(otherUnit, _thisCharacter);
                         Unit leader = otherUnit.Leader == null ? otherUnit : otherUnit.Leader;
                         NPCManager.Instance.AppendCharacter((Character)leader,9);
                     }
                 }
                 else
                 {
-                    OnGrouptach(otherUnit, _thisCharacter);
+                    OnGroupAttach(otherUnit, _thisCharacter);
                 }
             }
         }
     }
 
-    private void OnGrouptach(Unit unitL, Unit unitS)
+    private void OnGroupAttach(Unit unitL, Unit unitS)
     {
         _chaUnitL = (Character)unitL;
         _chaUnitS = (Character)unitS;

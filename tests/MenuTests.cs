@@ -104,12 +104,12 @@ public class GridTests
         tree.EnumTree();
 
         Assert.Equal(21, nodes.Count);
-        Assert.Equal(new[] { 3f, 3f, 1f }, Leaf(tree.Seach(3.5f, 2.5f)));
-        Assert.Equal(new[] { -1f, -3f, 1f }, Leaf(tree.Seach(-0.5f, -3.9f)));
-        Assert.Equal(new[] { 1f, 1f, 1f }, Leaf(tree.Seach(0, 0)));
+        Assert.Equal(new[] { 3f, 3f, 1f }, Leaf(tree.Search(3.5f, 2.5f)));
+        Assert.Equal(new[] { -1f, -3f, 1f }, Leaf(tree.Search(-0.5f, -3.9f)));
+        Assert.Equal(new[] { 1f, 1f, 1f }, Leaf(tree.Search(0, 0)));
 
         tree.CreateTree(0, 0, 1, 1);
-        Assert.Equal(new[] { 0.5f, -0.5f, 0.5f }, Leaf(tree.Seach(0.2f, -0.7f)));
+        Assert.Equal(new[] { 0.5f, -0.5f, 0.5f }, Leaf(tree.Search(0.2f, -0.7f)));
     }
 
     static float[] Leaf(QuadTreeNode<string> node)

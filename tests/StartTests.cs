@@ -77,7 +77,7 @@ public class ArchiveTests
         Assert.Equal(cappedWidth, LocalData.Resolution.QualityDefault.Width);
         Assert.Equal(cappedHeight, LocalData.Resolution.QualityDefault.Height);
         Assert.Equal(cappedWidth, Screen.width);
-        Assert.Equal(16f / 9f, LocalData.Resolution.QualityDefault.Radio, 3);
+        Assert.Equal(16f / 9f, LocalData.Resolution.QualityDefault.Ratio, 3);
     }
 
     [Fact]
