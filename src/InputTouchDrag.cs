@@ -147,10 +147,10 @@ public class InputTouchDrag : MonoBehaviour
     {
         // With a factor of 50, a 1000-pixel-wide screen maps plus or minus 50000 pixels to -1 to
         // 1, so typical drags give small values.
-        float screenMaxY = Screen.width * TouchRangeOfScreen;
-        float screenMaxX = Screen.height * TouchRangeOfScreen;
-        _axisValue.x = Mathf.Lerp(-1, 1, Mathf.InverseLerp(-screenMaxY, screenMaxY, (dragPosCurrent.x - dragPosStart.x)));
-        _axisValue.y = Mathf.Lerp(-1, 1, Mathf.InverseLerp(-screenMaxX, screenMaxX, (dragPosCurrent.y - dragPosStart.y)));
+        float screenMaxX = Screen.width * TouchRangeOfScreen;
+        float screenMaxY = Screen.height * TouchRangeOfScreen;
+        _axisValue.x = Mathf.Lerp(-1, 1, Mathf.InverseLerp(-screenMaxX, screenMaxX, (dragPosCurrent.x - dragPosStart.x)));
+        _axisValue.y = Mathf.Lerp(-1, 1, Mathf.InverseLerp(-screenMaxY, screenMaxY, (dragPosCurrent.y - dragPosStart.y)));
     }
 
     void On_InputController_DragStop(Vector3 dragStopPos, Vector3 dragFinalMomentum)

@@ -203,7 +203,7 @@ public class MenuState : State
         }
     }
 
-    Action _SwitchCarModel_carCallback;
+    Action _switchCarModelCallback;
 
     /// <summary>
     /// Shows the car for carArchive in the garage. The callback runs at once when the car is
@@ -212,12 +212,12 @@ public class MenuState : State
     /// </summary>
     public void SwitchCarModel(CarArchive carArchive, Action callback)
     {
-        _SwitchCarModel_carCallback = callback;
+        _switchCarModelCallback = callback;
         if (carArchive == null)
         {
-            if (_SwitchCarModel_carCallback != null)
+            if (_switchCarModelCallback != null)
             {
-                _SwitchCarModel_carCallback();
+                _switchCarModelCallback();
             }
             return;
         }
@@ -256,9 +256,9 @@ public class MenuState : State
             garage.gameObject.SetActive(true);
             CpCharacter = CharacterManager.Instance.GetCharacter(uid);
 
-            if (_SwitchCarModel_carCallback != null)
+            if (_switchCarModelCallback != null)
             {
-                _SwitchCarModel_carCallback();
+                _switchCarModelCallback();
             }
         }
         else
@@ -307,13 +307,13 @@ public class MenuState : State
     /// The scene root must contain Scene/GridGraph, Scene/DP_Cars and Scene/DP_NPCs, or
     /// GameObject.Find returns null and the next member access throws.
     /// </summary>
-    void MenuState_OnSceneCreated(string SceneName)
+    void MenuState_OnSceneCreated(string sceneName)
     {
-        int pos = SceneName.IndexOf("/");
-        string name = SceneName;
+        int pos = sceneName.IndexOf("/");
+        string name = sceneName;
         if (pos != -1)
         {
-            name = SceneName.Substring(pos + 1);
+            name = sceneName.Substring(pos + 1);
         }
 
         Game.App.CpGridGraph = GameObject.Find(name + "/Scene/GridGraph").GetComponent<GridGraph>();
@@ -387,9 +387,9 @@ public class MenuState : State
 
         PlayerCamera.Cp.SetTarget(CpCharacter);
 
-        if (_SwitchCarModel_carCallback != null)
+        if (_switchCarModelCallback != null)
         {
-            _SwitchCarModel_carCallback();
+            _switchCarModelCallback();
         }
     }
 

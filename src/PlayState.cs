@@ -129,10 +129,10 @@ public class PlayState : State
                     // 出生时的速度
                     cs.Attribute.TopSpeed = CpUser.Setting.Attribute.TopSpeed * 0.9f;
 
-                    CreateCarTask createCarTask2 = new CreateCarTask();
-                    createCarTask2.Setting = cs;
-                    createCarTask2.Position = Game.App.DpPlayers[k].position;
-                    createCarTask2.CreatedEvent += uid =>
+                    CreateCarTask createCarTask = new CreateCarTask();
+                    createCarTask.Setting = cs;
+                    createCarTask.Position = Game.App.DpPlayers[k].position;
+                    createCarTask.CreatedEvent += uid =>
                     {
                         PlayState state = (PlayState)Game.App.GetState(ID);
                         Character ch = CharacterManager.Instance.GetCharacter(uid);
@@ -143,7 +143,7 @@ public class PlayState : State
                         int att = UnityEngine.Random.Range(-4, 5);
                         NPCManager.Instance.SpawnCarForPlayer(ch, CpUser.Setting.Attribute.Count + att);
                     };
-                    _taskMgr.AddTask(createCarTask2);
+                    _taskMgr.AddTask(createCarTask);
 
                     p++;
                 }

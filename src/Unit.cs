@@ -195,9 +195,9 @@ public class Unit
     /// same leader. Otherwise the side with the higher Force absorbs the other, and equal Force
     /// does nothing.
     /// </summary>
-    private void OnHitOther(int UID)
+    private void OnHitOther(int uid)
     {
-        Character otherUnit = CharacterManager.Instance.GetCharacter(UID);
+        Character otherUnit = CharacterManager.Instance.GetCharacter(uid);
         if (otherUnit != null)
         {
             if ((otherUnit.Leader != null && (otherUnit.Leader.UID == _thisCharacter.UID)) ||
