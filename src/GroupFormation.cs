@@ -201,8 +201,7 @@ public class GroupFormation
 
     /// <summary>
     /// Appends the perimeter of square ring number circle, spaced Radius * 2 apart, with each point
-    /// jittered by up to Radius / 2. The columnCount and rowCount values are assigned but never
-    /// read.
+    /// jittered by up to Radius / 2.
     /// </summary>
     private void GetSquareFormation(int circle)
     {
@@ -223,88 +222,62 @@ public class GroupFormation
         //                 black row
 
         float randomRange = Radius * 0.5f;
-        short columnCount;
-        short rowCount = 0;
         float temp_column;
         float temp_row = 0;
 
-        columnCount = (short)-circle;  //white row
-        temp_column = -circle * Radius * 2;
-        for (int i = 0; i <= circle; i++)
+        for (int i = 0; i <= circle; i++)  //white row
         {
-            rowCount = (short)i;
             temp_row = i * Radius * 2;
             temp_column = -circle * Radius * 2 + Random.Range(-randomRange, randomRange);
             temp_row += Random.Range(-randomRange, randomRange);
             SiteList.Add(new SiteData(temp_column, temp_row));
         }
-        rowCount = (short)circle;
-        temp_row = circle * Radius * 2;
         // The edges overlap at the corners. For circle 1 the loops add 2+1+2+0+1+1+1+0 = 8 points,
         // and the ring contains no centre point.
         for (short i = 0; i < circle; i++)  //blue row
         {
-            columnCount = (short)-i;
             temp_column = -i * Radius * 2;
             temp_column += Random.Range(-randomRange, randomRange);
             temp_row = circle * Radius * 2 + Random.Range(-randomRange, randomRange);
             SiteList.Add(new SiteData(temp_column, temp_row));
         }
-        columnCount = (short)circle;
-        temp_column = circle * Radius * 2;
         for (short i = 0; i <= circle; i++)  //blue row
         {
-            rowCount = (short)i;
             temp_row = i * Radius * 2;
             temp_column = circle * Radius * 2 + Random.Range(-randomRange, randomRange);
             temp_row += Random.Range(-randomRange, randomRange);
             SiteList.Add(new SiteData(temp_column, temp_row));
         }
-        rowCount = (short)circle;
-        temp_row = circle * Radius * 2;
         for (short i = 1; i < circle; i++)  //blue row
         {
-            columnCount = (short)i;
             temp_column = i * Radius * 2;
             temp_column += Random.Range(-randomRange, randomRange);
             temp_row = circle * Radius * 2 + Random.Range(-randomRange, randomRange);
             SiteList.Add(new SiteData(temp_column, temp_row));
         }
-        columnCount = (short)-circle;  //black row
-        temp_column = -circle * Radius * 2;
-        for (short i = 1; i <= circle; i++)
+        for (short i = 1; i <= circle; i++)  //black row
         {
-            rowCount = (short)-i;
             temp_row = -i * Radius * 2;
             temp_column = -circle * Radius * 2 + Random.Range(-randomRange, randomRange);
             temp_row += Random.Range(-randomRange, randomRange);
             SiteList.Add(new SiteData(temp_column, temp_row));
         }
-        rowCount = (short)-circle;
-        temp_row = -circle * Radius * 2;
         for (short i = 0; i < circle; i++)  //blue    row
         {
-            columnCount = (short)-i;
             temp_column = -i * Radius * 2;
             temp_column += Random.Range(-randomRange, randomRange);
             temp_row = -circle * Radius * 2 + Random.Range(-randomRange, randomRange);
             SiteList.Add(new SiteData(temp_column, temp_row));
         }
-        columnCount = (short)circle;
-        temp_column = circle * Radius * 2;
         for (short i = 1; i <= circle; i++)  //blue    row
         {
-            rowCount = (short)-i;
             temp_row = -i * Radius * 2;
             temp_column = circle * Radius * 2 + Random.Range(-randomRange, randomRange);
             temp_row += Random.Range(-randomRange, randomRange);
             SiteList.Add(new SiteData(temp_column, temp_row));
         }
-        rowCount = (short)-circle;
-        temp_row = -circle * Radius * 2;
         for (short i = 1; i < circle; i++)  //blue    row
         {
-            columnCount = (short)i;
             temp_column = i * Radius * 2;
             temp_column += Random.Range(-randomRange, randomRange);
             temp_row = -circle * Radius * 2 + Random.Range(-randomRange, randomRange);

@@ -32,7 +32,6 @@ public class MenuState : State
     ProgressData progressData;
     PlayerData playerData;
     LocalData localData;
-    MenuState menuState;
 
     public MenuState()
         : base(ID)
@@ -60,7 +59,6 @@ public class MenuState : State
         progressData = (ProgressData)Framework.Model.GetData(ProgressData.ID);
         playerData = (PlayerData)Framework.Model.GetData(PlayerData.ID);
         localData = (LocalData)Framework.Model.GetData(LocalData.ID);
-        menuState = (MenuState)Game.App.GetState(ID);
 
         // While _loading is true, Update copies task progress into progressData;
         // MenuState_OnAllCompleted clears it.
@@ -342,8 +340,6 @@ public class MenuState : State
         CheckObj(true);
 
         // 本地场景配置
-        GameObject go_sceneOne = GameObject.Find(name);
-
         // 场景的照明设备修改了，现在改为从原生的场景配置器中获取照明设备的信息使用，需要场景处于激活状态
         _cpSceneSetting = GameObject.Find(name).GetComponent<SceneSetting>();
         _cpSceneSetting.LoadRenderSettings();
@@ -360,7 +356,7 @@ public class MenuState : State
         ch.ThisTransform.parent = Game.App.DP_Player.Find("Menu");
 
         // 只显示自己选中的
-        int assetID = CharacterArchiveObjList[menuState.CharacterIndex].AssetID;
+        int assetID = CharacterArchiveObjList[CharacterIndex].AssetID;
         IDictionary<int, object> cfg = CarCfg.GetCfg(assetID);
         for (int i = 0; i < CharacterArchiveObjList.Count; i++)
         {
@@ -411,7 +407,7 @@ public class MenuState : State
         App.StartAutoGraphicsQuality = true;
         OnRefreshGraphic();
 
-        menuState._loading = false;
+        _loading = false;
         Game.UIPanelMgr.HidePanel(UILoadingPanel.ID);
         Game.UIPanelMgr.ShowPanel(UIMainMenuPanel.ID);
 

@@ -253,13 +253,6 @@ public class PlayState : State
             OtherPlayers[i].Play();
         }
 
-        int pos = SceneName.IndexOf("/");
-        string name = SceneName;
-        if (pos != -1)
-        {
-            name = SceneName.Substring(pos + 1);
-        }
-
         NPCManager.Instance.Start();
         CharacterManager.Instance.Reset();
 

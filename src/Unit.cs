@@ -61,7 +61,6 @@ public class Unit
     
 
     private Vector3 _tempPosition = Vector3.zero;
-    private Vector3 _temp = Vector3.zero;
 
     //Init:本身初始化
     //Play:初始化完成
