@@ -77,7 +77,7 @@ public class App : Base.StateMachine
 
 		// Auto quality only ever steps down, and only while quality is 1 to 3, so 0 is the floor
 		// and it never goes negative.
-		if (localData.Archive.GraphicsAuto && this.CpStats != null &&  localData.Archive.GraphicsQuality >=0 && localData.Archive.GraphicsQuality <= 3  &&  localData.Archive.GraphicsQuality > 0) {
+		if (localData.Archive.GraphicsAuto && this.CpStats != null &&  localData.Archive.GraphicsQuality > 0 && localData.Archive.GraphicsQuality <= 3) {
 			// A timer counts down while FPS stays under 25 and resets to 5 seconds on any frame at
 			// or above it; one good frame restarts the wait.
 			if (CpStats.FPS < LowFPS) {

@@ -134,9 +134,8 @@ public class PlayState : State
                     createCarTask.Position = Game.App.DpPlayers[k].position;
                     createCarTask.CreatedEvent += uid =>
                     {
-                        PlayState state = (PlayState)Game.App.GetState(ID);
                         Character ch = CharacterManager.Instance.GetCharacter(uid);
-                        state.OtherPlayers.Add(ch);
+                        OtherPlayers.Add(ch);
 
                         // Int Range excludes 5, so each rival's train is the user's Count plus -4
                         // through 4; a negative total is passed on as it is.
