@@ -181,12 +181,11 @@ public class GroupFormation
         while (true)
         {
             GetSquareFormation(CurrentCircle);
+            CurrentCircle++;
             if (SiteList.Count >= unitCount)
             {
-                CurrentCircle++;
                 break;
             }
-            CurrentCircle++;
         }
     }
 
